@@ -29,6 +29,14 @@ public class ScreenSettingsManager : MonoBehaviour
         InitializeUI();
         LoadSettings();
         ApplySettings();
+
+        // UI заполнялся до загрузки настроек – показываем значения, которые действуют
+        if (fullscreenToggle != null)
+            fullscreenToggle.SetIsOnWithoutNotify(isFullscreen);
+        if (resolutionDropdownTMPro != null)
+            resolutionDropdownTMPro.SetValueWithoutNotify(currentResolutionIndex);
+        if (qualityDropdownTMPro != null)
+            qualityDropdownTMPro.SetValueWithoutNotify(currentQualityIndex);
     }
 
     private void LoadSettings()
@@ -37,7 +45,7 @@ public class ScreenSettingsManager : MonoBehaviour
         if (saveSettings && PlayerPrefs.HasKey(FULLSCREEN_KEY))
         {
             isFullscreen = PlayerPrefs.GetInt(FULLSCREEN_KEY) == 1;
-            currentResolutionIndex = PlayerPrefs.GetInt(RESOLUTION_KEY, 0);
+            currentResolutionIndex = PlayerPrefs.GetInt(RESOLUTION_KEY, currentResolutionIndex);
             currentQualityIndex = PlayerPrefs.GetInt(QUALITY_KEY, QualitySettings.GetQualityLevel());
         }
         else

@@ -67,6 +67,11 @@ public class SoundManager : MonoBehaviour
         }
 
         _pauseManager = FindAnyObjectByType<PauseManager>();
+        if (_pauseManager != null)
+        {
+            _pauseManager.OnGamePaused += HandleGamePaused;
+            _pauseManager.OnGameResumed += HandleGameResumed;
+        }
     }
 
     private void OnDestroy()
