@@ -39,6 +39,8 @@ public class PlayerInteraction : MonoBehaviour
 
     private PianoPuzzle currentPiano;
 
+    private Collider lastHitCollider;
+
     void Start()
     {
         playerCamera = GetComponentInChildren<Camera>();
@@ -92,6 +94,13 @@ public class PlayerInteraction : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, interactionRange))
         {
+            // Взгляд перешёл на другой объект – сбрасываем всё, что было выбрано раньше
+            if (hit.collider != lastHitCollider)
+            {
+                ClearHighlight();
+                lastHitCollider = hit.collider;
+            }
+
             Item item = hit.collider.GetComponent<Item>();
             if (item != null && item.canBePickedUp)
             {
