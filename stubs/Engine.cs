@@ -171,9 +171,6 @@ namespace UnityEngine
         Alpha4 = 52,
         Alpha5 = 53,
         Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
         E = 101,
         I = 105
     }
@@ -203,8 +200,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor
