@@ -51,8 +51,8 @@ public class Inventory : MonoBehaviour
         
         AddItem(newItem);
         
-        // Удаляем временный объект
-        Destroy(tempObject);
+        // Прячем временный объект: на нём остаётся добавленный предмет
+        tempObject.SetActive(false);
     }
 
     void Start()

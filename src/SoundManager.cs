@@ -61,7 +61,8 @@ public class SoundManager : MonoBehaviour
         SetupSliders();
         SetupButtons();
 
-        if (isMusicEnabled && musicVolume > VOLUME_THRESHOLD && backgroundMusicTracks.Count > 0)
+        // Клип назначается и при выключенной музыке, чтобы кнопка могла её включить
+        if (backgroundMusicTracks.Count > 0)
         {
             PlayBackgroundMusic(0);
         }
@@ -93,7 +94,10 @@ public class SoundManager : MonoBehaviour
     private void HandleGameResumed()
     {
         Debug.Log("Игра продолжена");
-        ResumeBackgroundMusic(); 
+        if (isMusicEnabled && musicVolume > VOLUME_THRESHOLD)
+        {
+            ResumeBackgroundMusic();
+        }
     }
 
     private void LoadSettings()
@@ -348,7 +352,7 @@ public class SoundManager : MonoBehaviour
         }
 
        
-        isMusicEnabled = musicSource.isPlaying || musicSource.time > 0;
+        isMusicEnabled = musicSource.isPlaying;
         PlayerPrefs.SetInt("IsMusicEnabled", isMusicEnabled ? 1 : 0);
         PlayerPrefs.Save();
 

@@ -65,6 +65,11 @@ namespace UnityEngine
                     coroutines.Remove(coroutine);
                 }
             }
+            // Играющий звук идёт своим временем, и на паузе игры тоже
+            foreach (AudioSource source in ActiveObjects().SelectMany(go => go.GetComponents<AudioSource>()).Where(s => s.isPlaying))
+            {
+                source.time += seconds;
+            }
             DestroyPending();
             Input.keysDown.Clear();
             Input.mouseButtonsDown.Clear();

@@ -100,6 +100,14 @@ public class GameTests
     }
 
     [Fact]
+    public void RestoredKeyOpensDoor()
+    {
+        Inventory.AddItemByData(new ItemData { itemID = 1, itemName = "Ключ от двери", isKey = true });
+        Play("press Alpha1", "look Door", "press E");
+        Assert.False(Get<Door>("Door").isLocked);
+    }
+
+    [Fact]
     public void CasketUnlocksThenOpensLid()
     {
         Play("look CasketKey", "press E", "press Alpha1", "look Casket", "press E");
@@ -234,6 +242,9 @@ public class GameTests
         Play("press Escape");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(music.isPlaying);
+        // Выключенная кнопкой музыка после паузы не играет
+        Play("ui MusicButton click", "press Escape", "press Escape");
+        Assert.False(music.isPlaying);
     }
 
     [Fact]
@@ -255,6 +266,11 @@ public class GameTests
         Play("ui SoundButton click");
         Assert.Equal(0.3f, effects.volume);
         Assert.Equal(0.3f, Get<Slider>("EffectsSlider").value);
+
+        // Музыка сохранена выключенной: после перезапуска кнопка её включает
+        Program.Start();
+        Play("ui MusicButton click");
+        Assert.True(Room.Find("SoundManager").GetComponents<AudioSource>()[1].isPlaying);
     }
 
     [Fact]
