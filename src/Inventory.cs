@@ -85,7 +85,7 @@ public class Inventory : MonoBehaviour
         // Выбор слота по клавишам 1-6
         for (int i = 1; i <= maxSlots; i++)
         {
-            if (Input.GetKeyDown((KeyCode)(KeyCode.Alpha0 + i)))
+            if (Input.GetKeyDown(KeyCode.Alpha0 + i))
             {
                 SelectSlot(i - 1);
                 return;
