@@ -198,7 +198,7 @@ public class PianoPuzzle : Interactable
         }
     }
 
-    System.Collections.IEnumerator CompletePuzzle()
+    IEnumerator CompletePuzzle()
     {
         isPlayingMelody = true;
         if (successMelody != null)
