@@ -439,7 +439,7 @@ public class PlayerInteraction : MonoBehaviour
             if (interactionText != null)
             {
                 string action = drawer.isOpen ? "Закрыть" : "Открыть";
-                interactionText.text = $"[E] {action} {""}";
+                interactionText.text = $"[E] {action} ";
                 interactionText.enabled = true;
             }
         }
@@ -486,7 +486,7 @@ public class PlayerInteraction : MonoBehaviour
 
             if (interactionText != null)
             {
-                interactionText.text = $"[E] Прочитать";
+                interactionText.text = "[E] Прочитать";
                 interactionText.enabled = true;
             }
         }
